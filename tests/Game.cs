@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The engine's state is global, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Loads the example's scenes and runs their frames, keeping what they print.</summary>
+static class Game {
+	public static float start;
+
+	public static void Load(int level) {
+		Time.timeScale = 1;
+		Scenes.Register();
+		Engine.LoadLevel(level);
+		start = Time.time;
+	}
+
+	/// <summary>Runs the frames and returns what they printed.</summary>
+	public static string Run(float seconds, params KeyCode[] keys) {
+		TextWriter console = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try {
+			Engine.Run(seconds, keys);
+		} finally {
+			Console.SetOut(console);
+		}
+		return output.ToString();
+	}
+
+	public static T Find<T>(string name) where T : Component {
+		return GameObject.Find(name).GetComponent<T>();
+	}
+
+	/// <summary>The time, from the load, of the printed line that holds text.</summary>
+	public static float TimeOf(string output, string text) {
+		string line = output.Split('\n').First(l => l.Contains(text));
+		return float.Parse(line.Substring(1, line.IndexOf(']') - 1), System.Globalization.CultureInfo.InvariantCulture) - start;
+	}
+}
