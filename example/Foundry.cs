@@ -86,8 +86,8 @@ public static partial class Scenes {
 		level.AddComponent<RobotCounter>();
 		LevelController controller = level.AddComponent<LevelController>();
 		controller.levelDefs = new[] {
-			new LevelDef { scraps = 5, robotCount = 3, robotInterval = 5 },
-			new LevelDef { scraps = 8, robotCount = 5, robotInterval = 3 }
+			new LevelDef { scraps = 10, robotCount = 3, robotInterval = 5 },
+			new LevelDef { scraps = 20, robotCount = 5, robotInterval = 3 }
 		};
 		controller.guiRoot = gui;
 		controller.subtitle = caption;
