@@ -101,7 +101,7 @@ public class CharacterMovementAgent : MonoBehaviour {
 		float newHeading = Mathf.MoveTowardsAngle(currentHeading, desiredHeading, turnRate * Time.deltaTime);
 		// Turn input as a fraction of the largest turn allowed this step, from -1 to 1; 1 means a
 		// full-rate turn.
-		horizontal = (newHeading - currentHeading) / (turnRate * Time.deltaTime);
+		horizontal = Mathf.DeltaAngle(currentHeading, newHeading) / (turnRate * Time.deltaTime);
 		
 		rigidbody.MoveRotation(Quaternion.Euler(0, newHeading, 0));
 		

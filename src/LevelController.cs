@@ -188,6 +188,7 @@ public class LevelController : MonoBehaviour
 		
 		victoryTitle.text = "All humans exterminated.";
 		victorySubtitle.text = "Wave " + levelNumber + " successful.\nFoundry liberated from humans.";
+		subtitle.gameObject.SetActive(true);
 		subtitle.text = "Esc to restart";
 		subtitle.color = Color.white;
 		subtitle.fontSize = 20;

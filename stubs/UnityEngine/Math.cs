@@ -205,11 +205,13 @@ namespace UnityEngine {
 			return t - MathF.Floor(t / length) * length;
 		}
 
-		public static float MoveTowardsAngle(float current, float target, float maxDelta) {
+		public static float DeltaAngle(float current, float target) {
 			float delta = Repeat(target - current, 360F);
-			if (delta > 180F) {
-				delta -= 360F;
-			}
+			return delta > 180F ? delta - 360F : delta;
+		}
+
+		public static float MoveTowardsAngle(float current, float target, float maxDelta) {
+			float delta = DeltaAngle(current, target);
 			return Abs(delta) < maxDelta ? target : current + Math.Sign(delta) * maxDelta;
 		}
 	}
