@@ -226,8 +226,11 @@ public class CutsceneScheduler : MonoBehaviour
 				yield return 0;
 			}
 			
-			text.color = AdjustAlpha(text.color, 0);
-			text.enabled = false;
+			// A caption that a later step has already replaced on this text is left to that step.
+			if (text.text == message) {
+				text.color = AdjustAlpha(text.color, 0);
+				text.enabled = false;
+			}
 		}
 	}
 	

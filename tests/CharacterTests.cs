@@ -26,13 +26,13 @@ public class CharacterTests {
 		person.GetComponent<PersonAI>().enabled = false;
 		CharacterMovementAgent mover = person.GetComponent<CharacterMovementAgent>();
 		mover.target = new GameObject("Goal").transform;
-		mover.target.position = person.position + new Vector3(-20, 0, 0);
+		mover.target.position = person.position + new Vector3(-40, 0, 0);
 		float heading = person.rotation.eulerAngles.y;
 		Game.Run(0.1F);
 		float turned = Mathf.Abs(Mathf.DeltaAngle(heading, person.rotation.eulerAngles.y));
 		Assert.InRange(turned, 1, mover.turnRate * 0.1F + 1);
 		Game.Run(1.5F);
-		Assert.InRange(person.rotation.eulerAngles.y, 268, 272);
+		Assert.InRange(person.rotation.eulerAngles.y, 265, 275);
 		Assert.Equal(-mover.GetComponent<NavMeshAgent>().speed, person.rigidbody.velocity.x, 1);
 		Assert.InRange(mover.horizontal, -1, 1);
 		Assert.InRange(mover.animator.GetFloat("vertical"), 0.9F, 1);

@@ -20,11 +20,15 @@ static class Game {
 
 	/// <summary>Runs the frames and returns what they printed.</summary>
 	public static string Run(float seconds, params KeyCode[] keys) {
+		return Output(() => Engine.Run(seconds, keys));
+	}
+
+	public static string Output(Action action) {
 		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter();
 		Console.SetOut(output);
 		try {
-			Engine.Run(seconds, keys);
+			action();
 		} finally {
 			Console.SetOut(console);
 		}
