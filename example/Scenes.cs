@@ -13,6 +13,8 @@ public static partial class Scenes {
 		Input.axes["Vertical"] = new[] { KeyCode.DownArrow, KeyCode.UpArrow };
 		Input.axes["Mouse ScrollWheel"] = new[] { KeyCode.None, KeyCode.None };
 		Input.buttons["Magnet"] = KeyCode.Space;
+		Screen.width = 1280;
+		Screen.height = 720;
 	}
 
 	static GameObject Make(string name, Transform parent = null, Vector3 position = default(Vector3)) {

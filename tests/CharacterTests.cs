@@ -135,12 +135,7 @@ public class CharacterTests {
 
 	[Fact]
 	public void LosingEveryPersonEndsTheGameAndEscapeRestarts() {
-		Game.Load(1);
-		Game.Run(34.1F);
-		Transform robots = LevelController.instance.roboGen.transform;
-		for (int i = 0; i < 3; i++) {
-			robots.GetChild(i).position = new Vector3(18, 7, i - 1);
-		}
+		Game.DropFirstWaveIntoTheVat();
 		string output = Game.Run(17);
 		for (int i = 0; i < 24 && PeopleCounter.instance.people > 0; i++) {
 			output += Game.Run(5);

@@ -109,12 +109,7 @@ public class CraneTests {
 
 	[Fact]
 	public void DefeatingTheLastRobotWinsTheWaveAndStartsTheNext() {
-		Game.Load(1);
-		Game.Run(34.1F);
-		Transform robots = LevelController.instance.roboGen.transform;
-		for (int i = 0; i < 3; i++) {
-			robots.GetChild(i).position = new Vector3(18, 7, i - 1);
-		}
+		Transform robots = Game.DropFirstWaveIntoTheVat();
 		string output = Game.Run(1);
 		float victory = Game.TimeOf(output, "MainTitle: All robots defeated. | Subtitle: Wave 1 succeeded.");
 		Assert.Equal(10, ScrapGenerator.instance.transform.childCount);

@@ -44,4 +44,15 @@ static class Game {
 		string line = output.Split('\n').First(l => l.Contains(text));
 		return float.Parse(line.Substring(1, line.IndexOf(']') - 1), System.Globalization.CultureInfo.InvariantCulture) - start;
 	}
+
+	/// <summary>Loads the foundry, waits for wave 1's three robots and drops them over the vat.</summary>
+	public static Transform DropFirstWaveIntoTheVat() {
+		Load(1);
+		Run(34.1F);
+		Transform robots = LevelController.instance.roboGen.transform;
+		for (int i = 0; i < 3; i++) {
+			robots.GetChild(i).position = new Vector3(18, 7, i - 1);
+		}
+		return robots;
+	}
 }

@@ -19,7 +19,7 @@ namespace UnityEngine {
 		static int pendingLevel = -1;
 		static string shownText;
 
-		internal static IEnumerable<T> Live<T>() where T : Component {
+		internal static List<T> Live<T>() where T : Component {
 			return components.OfType<T>().Where(c => !c.destroyed && c.gameObject.activeInHierarchy).ToList();
 		}
 
@@ -47,12 +47,12 @@ namespace UnityEngine {
 			}
 		}
 
-		public static void Frame(IEnumerable<KeyCode> keys) {
+		static void Frame(IEnumerable<KeyCode> keys) {
 			frame++;
 			Input.Hold(keys);
 			deltaTime = frameTime * Time.timeScale;
 			time += deltaTime;
-			List<MonoBehaviour> behaviours = Live<MonoBehaviour>().ToList();
+			List<MonoBehaviour> behaviours = Live<MonoBehaviour>();
 			foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.awoken)) {
 				behaviour.awoken = true;
 				behaviour.SendMessage("Awake");
@@ -83,10 +83,10 @@ namespace UnityEngine {
 				GameObject obj = due.Value as GameObject;
 				if (obj != null) {
 					obj.transform.parent?.children.Remove(obj.transform);
-					objects.Remove(obj);
 				}
 				due.Value.MarkDestroyed();
 			}
+			objects.RemoveAll(o => o.destroyed);
 			components.RemoveAll(c => c.destroyed);
 			if (pendingLevel >= 0) {
 				int level = pendingLevel;
@@ -155,8 +155,8 @@ namespace UnityEngine {
 	}
 
 	public static class Screen {
-		public static int width { get; set; } = 1024;
-		public static int height { get; set; } = 768;
+		public static int width { get; set; }
+		public static int height { get; set; }
 	}
 
 	public enum KeyCode { None, Space, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, P, X, Z, Mouse0 }

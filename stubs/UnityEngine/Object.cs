@@ -46,10 +46,7 @@ namespace UnityEngine {
 			copy.activeSelf = source.activeSelf;
 			map[source] = copy;
 			Transform from = source.transform, to = copy.transform;
-			to.parentTransform = parent;
-			if (parent != null) {
-				parent.children.Add(to);
-			}
+			to.parent = parent;
 			to.localPosition = from.localPosition;
 			to.localRotation = from.localRotation;
 			to.localScale = from.localScale;
@@ -100,7 +97,6 @@ namespace UnityEngine {
 		[NonSerialized] internal List<Component> components = new List<Component>();
 		public int layer;
 		public bool activeSelf { get; internal set; } = true;
-		public override string name { get; set; }
 
 		public GameObject(string name = "GameObject") {
 			this.name = name;
