@@ -150,7 +150,7 @@ public static partial class Scenes {
 		crusher.closingDuration = 1;
 		crusher.closedDuration = 2;
 		crusher.openingDuration = 1;
-		crusher.initialTriggerDelay = 0.5F;
+		crusher.initialTriggerDelay = 0.2F;
 		crusher.eyeStateMaterials = new[] { new Material("Crusher Open"), new Material("Crusher Closing"), new Material("Crusher Closed"), new Material("Crusher Opening") };
 		crusher.eyes = Eyes(crusherObject.transform, crusher.eyeStateMaterials[0]);
 		crusher.compressedCubePrefab = cube.transform;

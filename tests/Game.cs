@@ -13,6 +13,7 @@ static class Game {
 
 	public static void Load(int level) {
 		Time.timeScale = 1;
+		UnityEngine.Random.seed = 1;
 		Scenes.Register();
 		Engine.LoadLevel(level);
 		start = Time.time;
@@ -51,7 +52,7 @@ static class Game {
 		Run(34.1F);
 		Transform robots = LevelController.instance.roboGen.transform;
 		for (int i = 0; i < 3; i++) {
-			robots.GetChild(i).position = new Vector3(18, 7, i - 1);
+			robots.GetChild(i).position = new Vector3(18, 6.5F, 0);
 		}
 		return robots;
 	}

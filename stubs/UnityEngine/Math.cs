@@ -218,6 +218,15 @@ namespace UnityEngine {
 
 	public static class Random {
 		static System.Random generator = new System.Random(0);
+		static int seedValue;
+
+		public static int seed {
+			get { return seedValue; }
+			set {
+				seedValue = value;
+				generator = new System.Random(value);
+			}
+		}
 
 		public static float value {
 			get { return (float)generator.NextDouble(); }
