@@ -13,7 +13,7 @@ namespace UnityEngine {
 	}
 
 	[Flags]
-	public enum RigidbodyConstraints { None = 0, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64 }
+	public enum RigidbodyConstraints { None = 0, FreezeRotationX = 16, FreezeRotationZ = 64 }
 
 	public struct RaycastHit {
 		public float distance;
