@@ -11,11 +11,8 @@ public class CharacterTests {
 		return new Vector3(v.x, 0, v.z);
 	}
 
-	/// <summary>Waits for the first robot, which stands still for 2 s after it lands.</summary>
 	static RobotAI FirstRobot() {
-		Game.Load(1);
-		Game.Run(24.1F);
-		return LevelController.instance.roboGen.transform.GetChild(0).GetComponent<RobotAI>();
+		return Game.FirstRobot().GetComponent<RobotAI>();
 	}
 
 	[Fact]

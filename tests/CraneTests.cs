@@ -6,11 +6,8 @@ public class CraneTests {
 		return GameObject.Find("Crane").GetComponent<CraneController>();
 	}
 
-	/// <summary>Waits for the first robot of wave 1 and puts it down at position.</summary>
 	static Transform FirstRobot(Vector3 position) {
-		Game.Load(1);
-		Game.Run(24.1F);
-		Transform robot = LevelController.instance.roboGen.transform.GetChild(0);
+		Transform robot = Game.FirstRobot();
 		robot.position = position;
 		return robot;
 	}

@@ -56,4 +56,11 @@ static class Game {
 		}
 		return robots;
 	}
+
+	/// <summary>Waits for the first robot of wave 1, which stands still for 2 s after it lands.</summary>
+	public static Transform FirstRobot() {
+		Load(1);
+		Run(24.1F);
+		return LevelController.instance.roboGen.transform.GetChild(0);
+	}
 }
