@@ -7,10 +7,6 @@ public class CharacterTests {
 		return PeopleCounter.instance.transform.GetChild(index);
 	}
 
-	static Vector3 Flat(Vector3 v) {
-		return new Vector3(v.x, 0, v.z);
-	}
-
 	static RobotAI FirstRobot() {
 		return Game.FirstRobot().GetComponent<RobotAI>();
 	}
