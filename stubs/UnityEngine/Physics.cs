@@ -121,12 +121,14 @@ namespace UnityEngine {
 					}
 				}
 			}
+			// Bounds are taken once, after the bodies have moved, for every pair to test against.
+			Dictionary<Collider, Bounds> box = colliders.ToDictionary(c => c, c => c.bounds);
+			List<Collider> solids = colliders.Where(c => !c.isTrigger).ToList();
 			HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
 			foreach (Collider trigger in colliders.Where(c => c.isTrigger)) {
 				Rigidbody triggerBody = trigger.attachedRigidbody;
-				foreach (Collider solid in colliders.Where(c => !c.isTrigger)) {
-					Rigidbody solidBody = solid.attachedRigidbody;
-					if (triggerBody != solidBody && trigger.bounds.Intersects(solid.bounds)) {
+				foreach (Collider solid in solids) {
+					if (box[trigger].Intersects(box[solid]) && triggerBody != solid.attachedRigidbody) {
 						KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(trigger, solid);
 						touching.Add(pair);
 						Send(pair, contacts.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
