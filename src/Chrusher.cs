@@ -78,10 +78,12 @@ public class Chrusher : MonoBehaviour {
 					if (collider.GetComponent<RobotAI>() != null) { // Yeah, this is ugly
 						RobotCounter.instance.robots -= 1;
 					}
+				} else {
+					// Debris with no LifeMeter has nothing to mark it; its collider is disabled at
+					// once, so its mass is taken only once.
+					StartCoroutine(DelayedDestroy(collider));
 				}
 				
-				// Debris with no LifeMeter has nothing to mark it, so its mass is added again on
-				// every physics step while it stays inside.
 				scrapMass += collider.attachedRigidbody.mass;
 			}
 		}

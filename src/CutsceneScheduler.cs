@@ -259,7 +259,7 @@ public class CutsceneScheduler : MonoBehaviour
 		float factor = 0;
 	
 		// The destination is read every frame, so a moving waypoint is followed.
-		while (Time.time <= endTime) {
+		while (Time.time < endTime) {
 			factor = timeMethod(0, 1, (Time.time - startTime) / duration);
 			theTransform.position = Vector3.Lerp(startPosition, destination.position, factor);
 			theTransform.rotation = Quaternion.Lerp(startRotation, destination.rotation, factor);
@@ -284,7 +284,7 @@ public class CutsceneScheduler : MonoBehaviour
 		float endTime = startTime + duration;
 		float factor = 0;
 
-		while (Time.time <= endTime) {
+		while (Time.time < endTime) {
 			factor = timeMethod(0, 1, (Time.time - startTime) / duration);
 			theTransform.position = Vector3.Lerp(startPosition, destinationPosition, factor);
 			theTransform.rotation = Quaternion.Lerp(startRotation, destinationRotation, factor);
@@ -324,7 +324,7 @@ public class CutsceneScheduler : MonoBehaviour
 		// Gravity is turned off so the body does not sag away from the interpolated path.
 		theRigidbody.useGravity = false;
 		
-		while (Time.time <= endTime) {
+		while (Time.time < endTime) {
 			factor = timeMethod(0, 1, (Time.time - startTime) / duration);
 			theRigidbody.MovePosition(Vector3.Lerp(startPosition, destination.position, factor));
 			theRigidbody.MoveRotation(Quaternion.Lerp(startRotation, destination.rotation, factor));
@@ -358,7 +358,7 @@ public class CutsceneScheduler : MonoBehaviour
 		theRigidbody.isKinematic = false;
 		theRigidbody.useGravity = false;
 		
-		while (Time.time <= endTime) {
+		while (Time.time < endTime) {
 			factor = timeMethod(0, 1, (Time.time - startTime) / duration);
 			theRigidbody.MovePosition(Vector3.Lerp(startPosition, destinationPosition, factor));
 			theRigidbody.MoveRotation(Quaternion.Lerp(startRotation, destinationRotation, factor));
@@ -386,7 +386,7 @@ public class CutsceneScheduler : MonoBehaviour
 		float startTime = Time.time;
 		float endTime = startTime + duration;
 	
-		while (Time.time <= endTime) {
+		while (Time.time < endTime) {
 			target.color = Color.Lerp(initialColor, toColor, (Time.time - startTime) / duration);
 			yield return 0;
 		}
@@ -409,7 +409,7 @@ public class CutsceneScheduler : MonoBehaviour
 		float startTime = Time.time;
 		float endTime = startTime + duration;
 	
-		while (Time.time <= endTime) {
+		while (Time.time < endTime) {
 			target.color = Color.Lerp(initialColor, toColor, (Time.time - startTime) / duration);
 			yield return 0;
 		}
@@ -430,7 +430,7 @@ public class CutsceneScheduler : MonoBehaviour
 		float startTime = Time.time;
 		float endTime = startTime + duration;
 	
-		while (Time.time <= endTime) {
+		while (Time.time < endTime) {
 			target.color = Color.Lerp(initialColor, toColor, (Time.time - startTime) / duration);
 			yield return 0;
 		}
@@ -452,7 +452,7 @@ public class CutsceneScheduler : MonoBehaviour
 		float startTime = Time.time;
 		float endTime = startTime + duration;
 	
-		while (Time.time <= endTime) {
+		while (Time.time < endTime) {
 			target.color = Color.Lerp(initialColor, toColor, (Time.time - startTime) / duration);
 			yield return 0;
 		}

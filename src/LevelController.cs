@@ -123,12 +123,15 @@ public class LevelController : MonoBehaviour
 		}
 		
 		if (Input.GetKeyDown(KeyCode.Escape)) {
+			// A pause would otherwise carry over into the loaded level.
+			Time.timeScale = 1;
 			Application.LoadLevel(0);
 		}
 
-		// The flag goes false before either sequence starts, so each can fire only once per wave.
+		// The flag goes false before either sequence starts, so each can fire only once per wave,
+		// and a wave that ends with no people left is lost even if the last robot went with them.
 		if (botCheckStarted) {
-			if (RobotCounter.instance.robots <= 0) {
+			if (RobotCounter.instance.robots <= 0 && PeopleCounter.instance.people > 0) {
 				botCheckStarted = false;
 				StartVictory();
 			}
@@ -157,7 +160,7 @@ public class LevelController : MonoBehaviour
 		
 		if (level.scraps > 0) {
 			s.Run(GenerateMoreScraps);
-			s.Say(subtitle, "Adding " + (levelNumber * 10) + " scraps...", 5);
+			s.Say(subtitle, "Adding " + level.scraps + " scraps...", 5);
 		}
 		
 		s.Run(IncrementLevel);

@@ -186,6 +186,10 @@ public class PersonAI : MonoBehaviour {
 			}
 	}
 	
+	void OnDestroy() {
+		if( this.tempTarget != null ) { Destroy(this.tempTarget.gameObject); }
+	}
+	
 	void UpdateSeekHouse() {
 		moveAgent.target = tempTarget;
 	}

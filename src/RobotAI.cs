@@ -165,6 +165,10 @@ public class RobotAI : MonoBehaviour {
 			
 	}
 	
+	void OnDestroy() {
+		if( this.tempTarget != null ) { Destroy(this.tempTarget.gameObject); }
+	}
+	
 	void UpdateSeekHouse() {
 		moveAgent.target = tempTarget;
 	}

@@ -29,6 +29,7 @@ public class Vat : MonoBehaviour {
 				this.splashEffect.Emit((int)hit.attachedRigidbody.mass);
 				
 				Debug.Log("vat melting: " + hit.name );
+				StartCoroutine(DelayedDestroy(hit));
 				
 				if( l != null ) {
 					// Setting life to -10 marks the object melted and blocks repeat hits.

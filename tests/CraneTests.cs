@@ -12,6 +12,14 @@ public class CraneTests {
 		return robot;
 	}
 
+	/// <summary>A scrap piece without its LifeMeter, put at position.</summary>
+	static Transform Debris(Vector3 position) {
+		Transform debris = ScrapGenerator.instance.transform.GetChild(1);
+		Object.Destroy(debris.GetComponent<LifeMeter>());
+		debris.position = position;
+		return debris;
+	}
+
 	[Fact]
 	public void ArrowsMoveTheCraneWithinItsLimitsAndTheCameraFollows() {
 		Game.Load(1);
@@ -72,6 +80,10 @@ public class CraneTests {
 		Assert.Equal(20 + (int)scrap.rigidbody.mass, vat.splashEffect.particleCount);
 		Assert.Equal(2, RobotCounter.instance.robots);
 		Assert.False(scrap.gameObject.activeSelf);
+
+		Transform debris = Debris(new Vector3(18, 7, 0));
+		Game.Run(2);
+		Assert.False(debris.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -102,6 +114,11 @@ public class CraneTests {
 		Assert.Contains("crush melting: " + scrap.name, output);
 		Assert.Equal(1, cubes.childCount);
 		Assert.Equal(2, RobotCounter.instance.robots);
+
+		Transform debris = Debris(new Vector3(-18, 3, 0));
+		Game.Run(5);
+		Assert.Equal(0.75F * debris.rigidbody.mass, cubes.GetChild(1).rigidbody.mass, 3);
+		Assert.False(debris.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -117,6 +134,12 @@ public class CraneTests {
 		Assert.Equal(2, LevelController.instance.levelNumber);
 		Assert.Equal(5, RobotCounter.instance.robots);
 		Assert.Equal(1, robots.childCount);
+		// Wave 3 reuses wave 2's definition, and its caption gives the scraps that it adds.
+		RobotCounter.instance.robots = 0;
+		Game.Run(16);
+		Assert.Equal(3, LevelController.instance.levelNumber);
+		RobotCounter.instance.robots = 0;
+		Assert.Contains("Caption: Adding 20 scraps...", Game.Run(6));
 	}
 
 	[Fact]

@@ -36,6 +36,14 @@ public class CutsceneTests {
 		Assert.Equal(pausedAt, Time.time);
 		Game.Run(0, KeyCode.Space);
 		Assert.Equal(1, Time.timeScale);
+
+		CutsceneScheduler scheduler = GameObject.Find("Cutscene").GetComponent<CutsceneScheduler>();
+		scheduler.ResetTimeFromNow();
+		scheduler.Move(body, "wp_cube");
+		scheduler.Cam("wp_rigid");
+		Game.Run(0);
+		Assert.Equal(Waypoint("wp_cube").position, body.position);
+		Assert.Equal(Waypoint("wp_rigid").position, camera.position);
 	}
 
 	[Fact]

@@ -70,8 +70,11 @@ public class FoundryTests {
 		Game.Run(0, KeyCode.P);
 		Assert.Equal(1, Time.timeScale);
 		Assert.True(LevelController.instance.guiRoot.activeSelf);
+		Game.Run(0);
+		Game.Run(0, KeyCode.P);
 		Game.Run(0, KeyCode.Escape);
 		Assert.NotNull(GameObject.Find("Title Screen"));
+		Assert.Equal(1, Time.timeScale);
 	}
 
 	[Fact]

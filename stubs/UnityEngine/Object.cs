@@ -155,6 +155,9 @@ namespace UnityEngine {
 			destroyed = true;
 			foreach (Component component in components) {
 				component.MarkDestroyed();
+				if (component is MonoBehaviour behaviour && behaviour.awoken) {
+					behaviour.SendMessage("OnDestroy");
+				}
 			}
 			foreach (Transform child in transform.children) {
 				child.gameObject.MarkDestroyed();
