@@ -3,7 +3,7 @@ using Xunit;
 
 public class CraneTests {
 	static CraneController Crane() {
-		return GameObject.Find("Crane").GetComponent<CraneController>();
+		return Game.Find<CraneController>("Crane");
 	}
 
 	static Transform FirstRobot(Vector3 position) {
@@ -67,7 +67,7 @@ public class CraneTests {
 	[Fact]
 	public void VatMeltsRobotsAndScrapThatFallIn() {
 		Transform robot = FirstRobot(new Vector3(18, 7, 0));
-		Vat vat = GameObject.Find("Vat").GetComponent<Vat>();
+		Vat vat = Game.Find<Vat>("Vat");
 		string output = Game.Run(1);
 		Assert.Contains("vat melting: Robot(Clone)", output);
 		Assert.Equal(20, vat.splashEffect.particleCount);
@@ -89,7 +89,7 @@ public class CraneTests {
 	[Fact]
 	public void CrusherCrushesWhatEntersIntoACubeAndReopens() {
 		FirstRobot(new Vector3(-18, 3, 0));
-		Chrusher crusher = GameObject.Find("Crusher").GetComponent<Chrusher>();
+		Chrusher crusher = Game.Find<Chrusher>("Crusher");
 		Transform cubes = crusher.scrapsContainer;
 		Chrusher.State[] states = { Chrusher.State.closing, Chrusher.State.closed, Chrusher.State.opening, Chrusher.State.open };
 		float[] waits = { 0.5F, 1.2F, 2, 1.1F };
@@ -154,7 +154,7 @@ public class CraneTests {
 		Game.Run(1);
 		Assert.True(detector.grounded);
 
-		UVDistorter distorter = GameObject.Find("Vat Surface").GetComponent<UVDistorter>();
+		UVDistorter distorter = Game.Find<UVDistorter>("Vat Surface");
 		Mesh mesh = distorter.GetComponent<MeshFilter>().mesh;
 		Vector3[] vertices = mesh.vertices;
 		Vector2[] uvs = mesh.uv;

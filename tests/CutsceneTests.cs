@@ -3,14 +3,14 @@ using Xunit;
 
 public class CutsceneTests {
 	static Transform Waypoint(string name) {
-		return GameObject.Find("Cutscene").GetComponent<CutsceneScheduler>().WaypointByName(name);
+		return Game.Find<CutsceneScheduler>("Cutscene").WaypointByName(name);
 	}
 
 	[Fact]
 	public void SampleCutsceneCaptionsAndMovesOnItsWaypoints() {
 		Game.Load(2);
 		Transform camera = Camera.main.transform, cube = GameObject.Find("Cube").transform;
-		Rigidbody body = GameObject.Find("Body").GetComponent<Rigidbody>();
+		Rigidbody body = Game.Find<Rigidbody>("Body");
 		string output = Game.Run(2.1F);
 		Vector3 cameraStart = camera.position;
 		Game.Run(0.75F);
@@ -37,7 +37,7 @@ public class CutsceneTests {
 		Game.Run(0, KeyCode.Space);
 		Assert.Equal(1, Time.timeScale);
 
-		CutsceneScheduler scheduler = GameObject.Find("Cutscene").GetComponent<CutsceneScheduler>();
+		CutsceneScheduler scheduler = Game.Find<CutsceneScheduler>("Cutscene");
 		scheduler.ResetTimeFromNow();
 		scheduler.Move(body, "wp_cube");
 		scheduler.Cam("wp_rigid");
@@ -49,10 +49,10 @@ public class CutsceneTests {
 	[Fact]
 	public void StepsToAMissingWaypointWarnAndMoveNothing() {
 		Game.Load(2);
-		CutsceneScheduler scheduler = GameObject.Find("Cutscene").GetComponent<CutsceneScheduler>();
+		CutsceneScheduler scheduler = Game.Find<CutsceneScheduler>("Cutscene");
 		Game.Run(6);
 		Transform cube = GameObject.Find("Cube").transform;
-		Rigidbody body = GameObject.Find("Body").GetComponent<Rigidbody>();
+		Rigidbody body = Game.Find<Rigidbody>("Body");
 		Vector3 cubeAt = cube.position, bodyAt = body.position, cameraAt = Camera.main.transform.position;
 		string output = Game.Output(() => {
 			scheduler.ResetTimeFromNow();
