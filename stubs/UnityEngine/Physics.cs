@@ -108,22 +108,24 @@ namespace UnityEngine {
 		internal static void Step() {
 			float dt = Time.deltaTime;
 			List<Collider> colliders = Colliders();
-			List<Collider> ground = colliders.Where(c => !c.isTrigger && c.attachedRigidbody == null).ToList();
+			List<Collider> solids = colliders.Where(c => !c.isTrigger).ToList();
+			// Solid colliders by the body they move with; those with none are the static ground.
+			ILookup<Rigidbody, Collider> solidsOf = solids.ToLookup(c => c.attachedRigidbody);
+			List<Bounds> ground = solidsOf[null].Select(c => c.bounds).ToList();
 			foreach (Rigidbody body in Engine.Live<Rigidbody>().Where(b => !b.isKinematic)) {
 				if (body.useGravity) {
 					body.velocity += gravity * dt;
 				}
 				body.position += body.velocity * dt;
-				foreach (Collider solid in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == body)) {
-					foreach (Collider floor in ground.Where(g => g.bounds.Intersects(solid.bounds))) {
-						body.position += new Vector3(0, floor.bounds.max.y - solid.bounds.min.y, 0);
+				foreach (Collider solid in solidsOf[body]) {
+					foreach (Bounds floor in ground.Where(g => g.Intersects(solid.bounds))) {
+						body.position += new Vector3(0, floor.max.y - solid.bounds.min.y, 0);
 						body.velocity = new Vector3(body.velocity.x, Mathf.Max(0, body.velocity.y), body.velocity.z);
 					}
 				}
 			}
 			// Bounds are taken once, after the bodies have moved, for every pair to test against.
 			Dictionary<Collider, Bounds> box = colliders.ToDictionary(c => c, c => c.bounds);
-			List<Collider> solids = colliders.Where(c => !c.isTrigger).ToList();
 			HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
 			foreach (Collider trigger in colliders.Where(c => c.isTrigger)) {
 				Rigidbody triggerBody = trigger.attachedRigidbody;
