@@ -133,7 +133,7 @@ public class Chrusher : MonoBehaviour {
 			Transform scrapInstance = Instantiate(compressedCubePrefab, scrapSpawnPosition.transform.position, Quaternion.identity) as Transform;
 			// Edge length follows the cube root of the mass, so 8 kg gives about 2 and 27 kg about
 			// 3, capped at 20.
-			float diam = 1f * Mathf.Pow(scrapMass / (1f), 0.33f);
+			float diam = Mathf.Pow(scrapMass, 0.33f);
 			diam = Mathf.Min(20f, diam);
 			scrapInstance.localScale = Vector3.one * diam;
 			// The cube keeps 75% of the crushed mass, capped at 400; for example 100 kg of scrap

@@ -106,7 +106,7 @@ public class CraneController : MonoBehaviour {
 				totalMass += colliderRigidbody.mass;
 				
 				RobotAI robotAI = collider.GetComponent<RobotAI>();
-				if ((bool)robotAI) {
+				if (robotAI) {
 					// Magnetization grows faster close to the magnet and is capped at 3.
 					robotAI.magnetization = Mathf.Min(3, robotAI.magnetization + Time.deltaTime * ((pullDistance - distance) / pullDistance));
 				}

@@ -61,7 +61,7 @@ public class TitleController : MonoBehaviour {
 		s.Say(subtitle, "But your time has run out.\nThe robots are approaching....", 8.0f, 1.0f, 3.0f);
 		
 		// Runs last, so the level loads only after the final subtitle ends.
-		s.Run(new CutsceneScheduler.SimpleMethodDelegate(StartNextLevel), 0.0f);
+		s.Run(StartNextLevel, 0.0f);
 	}
 	
 	void StartNextLevel() {
