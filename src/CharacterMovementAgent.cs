@@ -71,11 +71,11 @@ public class CharacterMovementAgent : MonoBehaviour {
 		
 		Vector3 speedVector = transform.position - oldPosition;
 		speedVector /= Time.deltaTime;
-		float oldActualSpeed = speedVector.magnitude;
+		float measuredSpeed = speedVector.magnitude;
 		
 		// Smooths the measured speed; at 60 fps it moves about 17% of the way toward the newest
 		// sample each frame.
-		actualSpeed = Mathf.Lerp(actualSpeed, oldActualSpeed, 10f * Time.deltaTime);
+		actualSpeed = Mathf.Lerp(actualSpeed, measuredSpeed, 10f * Time.deltaTime);
 		
 		oldPosition = transform.position;
 	}
