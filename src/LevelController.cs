@@ -88,7 +88,7 @@ public class LevelController : MonoBehaviour
 			overlay.gameObject.SetActive(true);
 			overlay.color = Color.white;
 			// A 6-second fade starting at offset 0 advances the offset to 6. The first caption
-			// therefore starts at 6, and the HUD and spawning arrive at 18.
+			// therefore starts at 6, and the HUD and spawning arrive at 24.
 			s.Fade(overlay, Color.clear, 6.0f);
 			
 			s.Say(subtitle, "Arrow Keys: Move Crane", 5, 0.5f, 0.5f);
