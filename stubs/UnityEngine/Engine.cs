@@ -24,7 +24,8 @@ namespace UnityEngine {
 		}
 
 		public static void LoadLevel(int level) {
-			foreach (GameObject obj in objects) {
+			// Each root takes its children with it.
+			foreach (GameObject obj in objects.Where(o => o.transform.parent == null)) {
 				obj.MarkDestroyed();
 			}
 			objects.Clear();
