@@ -138,7 +138,7 @@ namespace UnityEngine {
 				}
 			}
 			// Colliders that were disabled or deactivated get no exit, as in Unity.
-			foreach (KeyValuePair<Collider, Collider> pair in contacts.Where(p => !touching.Contains(p) && colliders.Contains(p.Key) && colliders.Contains(p.Value))) {
+			foreach (KeyValuePair<Collider, Collider> pair in contacts.Where(p => !touching.Contains(p) && box.ContainsKey(p.Key) && box.ContainsKey(p.Value))) {
 				Send(pair, "OnTriggerExit");
 			}
 			contacts = touching;
